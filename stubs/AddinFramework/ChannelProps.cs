@@ -131,9 +131,21 @@ namespace BriviRa.Quamelix.AddinFramework
             return HostTexts.Get(key);
         }
 
+        /// <summary>Gives each control the host's tooltip text for it, "name.ToolTip".</summary>
         protected void ApplyCulture()
         {
-            RightToLeft = CultureInfo.CurrentUICulture.TextInfo.IsRightToLeft ? RightToLeft.Yes : RightToLeft.No;
+            ApplyToolTips(this);
+        }
+
+        private void ApplyToolTips(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                var tip = GetLocalizedText(control.Name + ".ToolTip");
+                if (tip.Length > 0 && TooltipControl != null)
+                    TooltipControl.SetToolTip(control, tip);
+                ApplyToolTips(control);
+            }
         }
 
         protected void ApplyTheme()

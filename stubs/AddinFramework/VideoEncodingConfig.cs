@@ -49,15 +49,15 @@ namespace BriviRa.Quamelix.AddinFramework
         public Label lblAdaptiveBitrate = new Label { Text = "Adaptive bitrate", AutoSize = true };
         public CheckBox cbAdaptiveBitrate = new CheckBox();
 
-        private readonly TextBox txtParam = new TextBox();
-        private readonly TextBox txtQuality = new TextBox();
-        private readonly TextBox txtKeyint = new TextBox();
-        private readonly CheckBox chkStrictCBR = new CheckBox();
-        private readonly TextBox txtTwoPass = new TextBox();
-        private readonly TextBox txtLookAhead = new TextBox();
-        private readonly TextBox txtSpatialAQ = new TextBox();
-        private readonly TextBox txtTemporalAQ = new TextBox();
-        private readonly TextBox txtBFrames = new TextBox();
+        public TextBox txtParam = new TextBox();
+        public TextBox txtQuality = new TextBox();
+        public TextBox txtKeyint = new TextBox();
+        public CheckBox chkStrictCBR = new CheckBox();
+        public TextBox txtTwoPass = new TextBox();
+        public TextBox txtLookAhead = new TextBox();
+        public TextBox txtSpatialAQ = new TextBox();
+        public TextBox txtTemporalAQ = new TextBox();
+        public TextBox txtBFrames = new TextBox();
         private readonly TableLayoutPanel table = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Dock = DockStyle.Fill, Padding = new Padding(8) };
 
         public VideoEncodingConfig()

@@ -56,6 +56,8 @@ namespace BriviRa.Quamelix.AddinFramework
             { "REMOVE_OUTPUT_ENTRY", "Remove the output \"{value}\"?" },
             { "label1BroadcastShare", "The stream is running. Copy the share link to let others on your network watch." },
             { "label1BroadcastShare1", "The stream is running on this computer." },
+            { "pbMultitrack.ToolTip", "Records the microphone and the system audio on tracks of their own, beside the mixed track." },
+            { "pbNetworkConnection.ToolTip", "The network adapter that the stream is sent through." },
             { "msgLicenseOffer", "{0} needs a subscription, which this program does not offer." }
         };
 

@@ -50,6 +50,13 @@ namespace BriviRa.Quamelix.AddIn
             {
                 result = false;
             }
+            finally
+            {
+                // The check closes what it started, and clears the flags so that a later stream
+                // start is not closed as well.
+                Close();
+                closeStartStreamProc = closeVersionCheckProc = false;
+            }
 
             return result;
         }
@@ -148,6 +155,7 @@ namespace BriviRa.Quamelix.AddIn
             // port, or until an error, a cancel or a dead process ends the call. A first stdout
             // line of "0" would leave the port at zero, so the call waits on until the process
             // exits.
+            var exitedOutputRead = false;
             while (!startStreamResult || startStreamPort == 0)//wait for port or error
             {
                 if (startStreamResult)
@@ -189,6 +197,15 @@ namespace BriviRa.Quamelix.AddIn
                     Close(true, true);
                     cancelGetRtmp = false;
                     throw new ShowMessageException(startStreamErrorString, null, false);
+                }
+
+                // A server that has exited may still have its last lines in flight: they are read
+                // once and checked above before the call gives up on it.
+                if (!cancelGetRtmp && startStreamProcess != null && startStreamProcess.HasExited && !exitedOutputRead)
+                {
+                    startStreamProcess.WaitForExit();
+                    exitedOutputRead = true;
+                    continue;
                 }
 
                 // Close() sets cancelGetRtmp and nulls the process, so a stream stop or another
