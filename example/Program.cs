@@ -69,11 +69,7 @@ namespace LocalStreamingExample
         // The applet loader window runs its own message loop on its own UI thread.
         private static void OpenAppletLoader()
         {
-            var thread = new Thread(() =>
-            {
-                new LocalStreaming.Form1().Show();
-                Application.Run();
-            });
+            var thread = new Thread(() => Application.Run(new LocalStreaming.Form1()));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             thread.Join();

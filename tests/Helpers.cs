@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BriviRa.Quamelix.AddIn;
 using BriviRa.Quamelix.AddinFramework;
+using XSplit.ControlLibrary;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,7 +47,36 @@ namespace LocalStreaming.Tests
             throw new MissingFieldException(owner.GetType().Name, name);
         }
 
-        public static void Click(this Control control)
+        /// <summary>Opens the advanced video settings with the gear icon; edit answers the dialog.</summary>
+        public static void Advanced(this LocalStreamingProps props, Action<VideoEncodingConfig> edit)
+        {
+            using (var timer = new Timer { Interval = 20 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = props.Get<VideoEncodingConfig>("veconfig");
+                    if (dialog == null || !dialog.Visible)
+                        return;
+                    timer.Stop();
+                    edit(dialog);
+                };
+                timer.Start();
+                props.Get<PictureBox>("pictureBox1").UserClick();
+            }
+        }
+
+        /// <summary>What the combo box does when the user is about to open its list.</summary>
+        public static void OpenList(this ComboBoxEx2 combo)
+        {
+            typeof(ComboBoxEx2).GetMethod("RaiseBeforeDropdown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(combo, null);
+        }
+
+        public static void Ok(this VideoEncodingConfig dialog)
+        {
+            dialog.AcceptButton.PerformClick();
+        }
+
+        public static void UserClick(this Control control)
         {
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });

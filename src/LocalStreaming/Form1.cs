@@ -62,9 +62,12 @@ namespace LocalStreaming
         protected override void Dispose(bool disposing)
         {
             // The designer-assigned image is disposed by hand here; PictureBox disposal does not
-            // release it.
-            progressIndicator.Image.Dispose();
-            progressIndicator.Image = null;
+            // release it. Dispose may run twice, since ending the thread disposes its forms too.
+            if (progressIndicator.Image != null)
+            {
+                progressIndicator.Image.Dispose();
+                progressIndicator.Image = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

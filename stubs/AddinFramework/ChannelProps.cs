@@ -39,7 +39,7 @@ namespace BriviRa.Quamelix.AddinFramework
 
         private static readonly string[] X264Presets = { "ultrafast", "superfast", "veryfast", "faster", "fast", "medium", "slow", "slower", "veryslow", "placebo" };
         private static readonly string[] NvencPresets = { "DEFAULT", "HQ", "HP", "LL", "LLHQ", "LLHP" };
-        private static readonly string[] HardwarePresets = { "speed", "balanced", "quality" };
+        private static readonly string[] HardwarePresets = { "balanced", "speed", "quality" };
         private static readonly string[] Av1Presets = { "realtime", "good" };
 
         // Audio formats by code: sample rate and channels.
@@ -96,6 +96,8 @@ namespace BriviRa.Quamelix.AddinFramework
                 var defaults = ChannelDefaults.Clone();
                 defaults.VCodec = vCodecKey;
                 defaults.Preset = GetDefaultPreset2(ChannelDefaults);
+                if (IsCbrLockedForCodec(vCodecKey))
+                    defaults.CBR = "1";
                 return defaults;
             }
         }

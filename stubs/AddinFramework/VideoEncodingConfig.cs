@@ -103,14 +103,14 @@ namespace BriviRa.Quamelix.AddinFramework
         private void AddRow(string text, Control control)
         {
             control.Width = 160;
-            table.Controls.Add(new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left });
+            control.Tag = new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left };
+            table.Controls.Add((Label)control.Tag);
             table.Controls.Add(control);
         }
 
         private void ShowRow(Control control, bool visible)
         {
-            control.Visible = visible;
-            table.GetControlFromPosition(0, table.GetRow(control)).Visible = visible;
+            control.Visible = ((Label)control.Tag).Visible = visible;
         }
 
         public void SetFps(string fps)

@@ -1964,7 +1964,7 @@ namespace BriviRa.Quamelix.AddIn
             }
 
             // pbNetworkConnection is null once the constructor has removed the network section.
-            if (pbNetworkConnection != null)
+            if (pbNetworkConnection != null && pbNetworkConnection.Image != null)
             {
                 pbNetworkConnection.Image.Dispose();
                 pbNetworkConnection.Image = null;
