@@ -240,6 +240,7 @@ namespace LocalStreaming.Tests
             Assert.False(multitrack.Enabled);
 
             record.Checked = true;
+            Assert.True(multitrack.Enabled);
             multitrack.Checked = true;
             record.Checked = false;
             Assert.False(multitrack.Checked || multitrack.Enabled);
@@ -261,9 +262,12 @@ namespace LocalStreaming.Tests
             delay.Checked = true;
             Assert.False(delay.Checked);
             Assert.Contains("subscription", Host.Shown.Single());
+            Assert.Equal(0, Ok().Delay);
 
             host.SetSubscription("InternalServer", true);
-            delay.Checked = true;
+            Open();
+            C<CheckBox>("chkStreamDelay").Checked = true;
+            Assert.True(C<NumericUpDownEx2>("numStreamDelay").Enabled);
             C<NumericUpDownEx2>("numStreamDelay").Value = 7;
             var saved = Ok();
             Assert.Equal(1, saved.Delay);
@@ -395,7 +399,108 @@ namespace LocalStreaming.Tests
 
             help.UserClick();
 
-            Assert.Equal(props.GetLocalizedText("pbMultitrack.ToolTip"), C<ToolTip>("toolTip1").GetToolTip(help));
+            var tip = C<ToolTip>("toolTip1");
+            Assert.Equal(props.GetLocalizedText("pbMultitrack.ToolTip"), tip.GetToolTip(help));
+            Assert.True(tip.Get<Control>("tooltip_window").Visible);
+        }
+
+        [Fact]
+        public void QualityIsStoredInverted()
+        {
+            var channel = Saved();
+            channel.Quality = "abc";
+            Open(channel);
+
+            Assert.Equal("10", Text("lblNVQuality"));
+            Assert.Equal("25", Ok().Quality);
+        }
+
+        [Fact]
+        public void FrameRateGivesFrametimeAndCurrentClearsBoth()
+        {
+            Open();
+            props.Advanced(dialog =>
+            {
+                dialog.cboFPS.SelectedItem = "59.94";
+                dialog.Ok();
+            });
+            var saved = Ok();
+            Assert.Equal("166834", saved.Frametime);
+            Assert.True(saved.DontUseDefaultMixerFPS);
+
+            Open(saved);
+            props.Advanced(dialog =>
+            {
+                dialog.cboFPS.SelectedIndex = 0;
+                dialog.Ok();
+            });
+            saved = Ok();
+            Assert.Null(saved.Framerate ?? saved.Frametime);
+            Assert.False(saved.DontUseDefaultMixerFPS);
+        }
+
+        [Fact]
+        public void UnlistedSizeFallsBackToCurrent()
+        {
+            host.ProfileData["LocalStreamingProps:stageResolution"] = "custom";
+            var channel = Saved();
+            channel.VideoHeight = 700;
+            Open(channel);
+
+            Assert.Equal("Current", Text("lblNVResolution"));
+            Assert.Equal(0, channel.VideoWidth + channel.VideoHeight);
+        }
+
+        [Fact]
+        public void ExtraParametersStayWithTheirCodec()
+        {
+            Open();
+            Codec("nvenc");
+            props.Advanced(dialog =>
+            {
+                dialog.txtParam.Text = "rc=cbr";
+                dialog.Ok();
+            });
+            Assert.Equal("Set", Text("lblNVExtra"));
+
+            Codec("qsv");
+            Assert.Equal("None", Text("lblNVExtra"));
+            Codec("nvenc");
+            Assert.Equal("Set", Text("lblNVExtra"));
+            Assert.Equal("DEFAULT&rc=cbr", Ok().Preset);
+        }
+
+        [Fact]
+        public void StrictAndAdaptiveCbrAreKeptForX264Only()
+        {
+            var channel = Saved();
+            channel.CBR = "2";
+            channel.AdaptiveBR = true;
+            Open(channel);
+
+            Assert.Equal("CBR", C<ComboBox>("cboMode").Text);
+            Assert.Equal("ON/ ON", Text("lblVStrictCBR") + Text("lblVAdaptiveCBR"));
+            Assert.Equal("Strict / Adaptive CBR", Text("lblStrictCBR"));
+            Assert.True(C<Label>("lblVAdaptiveCBR").Visible);
+            Assert.Equal("Not set", Text("lblNVQuality"));
+            props.Advanced(dialog =>
+            {
+                Assert.True(dialog.cbr && dialog.abr);
+                dialog.chkStrictCBR.Checked = false;
+                dialog.Ok();
+            });
+            Assert.Equal("1", Ok().CBR);
+
+            Open(channel);
+            Codec("nvenc");
+            props.Advanced(dialog =>
+            {
+                dialog.chkStrictCBR.Checked = dialog.cbAdaptiveBitrate.Checked = true;
+                dialog.Ok();
+            });
+            var saved = Ok();
+            Assert.Equal("2", saved.CBR);
+            Assert.False(saved.AdaptiveBR);
         }
 
         [Fact]

@@ -435,7 +435,7 @@ namespace BriviRa.Quamelix.AddinFramework
             var selected = cbo.SelectedValue;
             cbo.DisplayMember = "Value";
             cbo.ValueMember = "Key";
-            cbo.DataSource = AudioCodecs.ToList();
+            cbo.DataSource = AudioCodecs;
             if (selected != null)
                 cbo.SelectedValue = selected;
         }
