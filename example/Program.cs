@@ -66,13 +66,20 @@ namespace LocalStreamingExample
             Console.WriteLine("Stopped.");
         }
 
-        // The applet loader window runs its own message loop on its own UI thread.
+        // The applet loader window runs its own message loop on its own UI thread; it closes when
+        // its page has loaded, or here on Enter.
         private static void OpenAppletLoader()
         {
-            var thread = new Thread(() => Application.Run(new LocalStreaming.Form1()));
+            var loader = new LocalStreaming.Form1();
+            var thread = new Thread(() => Application.Run(loader));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+            Console.WriteLine("Applet loader open; press Enter to close it.");
+            Console.ReadLine();
+            if (thread.IsAlive)
+                loader.Invoke(new Action(loader.Close));
             thread.Join();
+            Console.WriteLine("Applet loader closed.");
         }
 
         private static bool Ask(string question)

@@ -58,7 +58,7 @@ namespace BriviRa.Quamelix.AddinFramework
             { "label1BroadcastShare1", "The stream is running on this computer." },
             { "pbMultitrack.ToolTip", "Records the microphone and the system audio on tracks of their own, beside the mixed track." },
             { "pbNetworkConnection.ToolTip", "The network adapter that the stream is sent through." },
-            { "msgLicenseOffer", "{0} needs a subscription, which this program does not offer." }
+            { "msgLicenseOffer", "The {0} feature needs a subscription, which this program does not offer." }
         };
 
         /// <summary>The text for key; "" for a key the host has no text for.</summary>
