@@ -365,6 +365,10 @@ namespace LocalStreaming.Tests
         public void CancelLeavesNoChannelAndClosingAsksToSave()
         {
             Open();
+            props.Close();
+            Assert.Empty(Host.Shown);
+
+            Open();
             C<Button>("btnCancel").PerformClick();
             Assert.Null(props.Channel);
 
@@ -523,8 +527,9 @@ namespace LocalStreaming.Tests
             Assert.NotNull(loader.Get<PictureBox>("progressIndicator").Image);
             Assert.NotNull(loader.Icon);
             var jar = Path.Combine(Application.StartupPath, "miniserver.jar");
-            Assert.Contains(Directory.GetFiles(Path.GetTempPath(), "*.html"),
-                page => File.GetLastWriteTime(page) >= started && File.ReadAllText(page).Contains("value=\"" + jar + "\""));
+            var page = Directory.GetFiles(Path.GetTempPath(), "*.html").Single(p => File.GetLastWriteTime(p) >= started);
+            Assert.Contains("<param name=\"archive\" value=\"" + jar + "\" >", File.ReadAllText(page));
+            File.Delete(page);
             loader.Invoke(new Action(loader.Close));
             Assert.True(thread.Join(10000));
         }
