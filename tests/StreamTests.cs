@@ -115,7 +115,10 @@ namespace LocalStreaming.Tests
             Assert.True(props.OAuth.CheckRtmp());
             AssertNothingLeftRunning();
 
-            Assert.True(Listening(Start()));
+            var port = Start();
+            // A server closed right after its start would be gone by then.
+            Thread.Sleep(500);
+            Assert.True(Listening(port));
         }
 
         [Fact]
@@ -156,7 +159,9 @@ namespace LocalStreaming.Tests
         {
             Config("nothere.jar", "");
 
-            Assert.Contains("Unable to access jarfile nothere.jar", StartFails());
+            // The launcher prints its error as it exits: every start must still report it.
+            for (var i = 0; i < 5; i++)
+                Assert.Contains("Unable to access jarfile nothere.jar", StartFails());
         }
 
         [Theory]

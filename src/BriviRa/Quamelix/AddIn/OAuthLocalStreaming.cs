@@ -199,19 +199,18 @@ namespace BriviRa.Quamelix.AddIn
                     throw new ShowMessageException(startStreamErrorString, null, false);
                 }
 
-                // A server that has exited may still have its last lines in flight: they are read
-                // once and checked above before the call gives up on it.
-                if (!cancelGetRtmp && startStreamProcess != null && startStreamProcess.HasExited && !exitedOutputRead)
-                {
-                    startStreamProcess.WaitForExit();
-                    exitedOutputRead = true;
-                    continue;
-                }
-
                 // Close() sets cancelGetRtmp and nulls the process, so a stream stop or another
                 // Close during the wait ends the loop with false instead of spinning forever.
                 if (cancelGetRtmp || startStreamProcess == null || startStreamProcess.HasExited)
                 {
+                    // A server that has exited may still have its last lines in flight: they are
+                    // read once and checked above before the call gives up on it.
+                    if (!cancelGetRtmp && startStreamProcess != null && !exitedOutputRead)
+                    {
+                        startStreamProcess.WaitForExit();
+                        exitedOutputRead = true;
+                        continue;
+                    }
                     rtmpUrl = streamName = null;
                     return false;
                 }
