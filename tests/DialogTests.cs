@@ -368,9 +368,20 @@ namespace LocalStreaming.Tests
             props.Close();
             Assert.Empty(Host.Shown);
 
-            Open();
-            C<Button>("btnCancel").PerformClick();
+            props = new LocalStreamingProps { Host = host, isAdding = true };
+            using (var timer = new System.Windows.Forms.Timer { Interval = 20 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    timer.Stop();
+                    C<CheckBox>("chkRecordStream").Checked = true;
+                    C<Button>("btnCancel").PerformClick();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.Cancel, props.ShowDialog());
+            }
             Assert.Null(props.Channel);
+            Assert.Empty(Host.Shown);
 
             Open();
             C<CheckBox>("chkRecordStream").Checked = true;

@@ -169,6 +169,18 @@ namespace BriviRa.Quamelix.AddinFramework
         protected override void OnLoad(EventArgs e)
         {
             TrackChanges(this);
+
+            // Under Mono a modal dialog closes as soon as a button sets its result, before the
+            // button's Click handlers run; on Windows it closes after them. The Cancel button
+            // sets the result after its handlers, as on Windows.
+            var cancel = CancelButton as Button;
+            if (cancel != null && cancel.DialogResult != DialogResult.None)
+            {
+                var result = cancel.DialogResult;
+                cancel.DialogResult = DialogResult.None;
+                cancel.Click += (s, a) => DialogResult = result;
+            }
+
             base.OnLoad(e);
         }
 
