@@ -265,9 +265,7 @@ namespace BriviRa.Quamelix.AddinFramework
 
         protected void InitializeCodecs()
         {
-            cboCodec.DisplayMember = "Value";
-            cboCodec.ValueMember = "Key";
-            cboCodec.DataSource = VideoCodecs.ToList();
+            BindPairs(cboCodec, VideoCodecs.ToList());
             var index = VideoCodecs.FindIndex(c => c.Key == Channel.VCodec);
             cboCodec.SelectedIndex = Math.Max(index, 0);
         }
@@ -382,8 +380,7 @@ namespace BriviRa.Quamelix.AddinFramework
         /// </summary>
         protected bool GetDefaultPreset(ref string preset, Channel defaults)
         {
-            var current = preset;
-            if (!CodecPresets.Any(p => string.Equals(p, current, StringComparison.OrdinalIgnoreCase)))
+            if (!CodecPresets.Contains(preset, StringComparer.OrdinalIgnoreCase))
                 preset = GetDefaultPreset2(defaults);
             return preset.Length > 0;
         }
@@ -445,11 +442,15 @@ namespace BriviRa.Quamelix.AddinFramework
             }
 
             var selected = cbo.SelectedValue;
-            cbo.DisplayMember = "Value";
-            cbo.ValueMember = "Key";
-            cbo.DataSource = AudioCodecs;
+            BindPairs(cbo, AudioCodecs);
             if (selected != null)
                 cbo.SelectedValue = selected;
+        }
+
+        // The format with the code; 44.1 kHz stereo for an unknown code.
+        private static int[] FormatOf(int code)
+        {
+            return AudioFormats.FirstOrDefault(f => f[0] == code) ?? AudioFormats[3];
         }
 
         private static IEnumerable<int[]> FormatsOf(string codec)
@@ -482,7 +483,7 @@ namespace BriviRa.Quamelix.AddinFramework
         /// <summary>Bitrates in bits per second, shown in kbps while UseKbitAudioRate is on.</summary>
         protected void RebindAudioBitrateList(ComboBox cbo, string codec, int formatCode)
         {
-            var format = AudioFormats.FirstOrDefault(f => f[0] == formatCode) ?? AudioFormats[3];
+            var format = FormatOf(formatCode);
             var maxKbps = format[2] * (format[1] >= 44100 ? 160 : 64);
             var selected = cbo.SelectedItem;
 
@@ -508,7 +509,7 @@ namespace BriviRa.Quamelix.AddinFramework
         {
             int code;
             int.TryParse(format, out code);
-            var wanted = AudioFormats.FirstOrDefault(f => f[0] == code) ?? AudioFormats[3];
+            var wanted = FormatOf(code);
             var closest = FormatsOf(codec).OrderBy(f => Math.Abs(f[1] - wanted[1])).ThenBy(f => Math.Abs(f[2] - wanted[2])).First();
             return closest[0].ToString();
         }
@@ -580,9 +581,7 @@ namespace BriviRa.Quamelix.AddinFramework
 
         protected void FillAspectModeList(ComboBox cbo)
         {
-            cbo.DisplayMember = "Value";
-            cbo.ValueMember = "Key";
-            cbo.DataSource = AspectModeList;
+            BindPairs(cbo, AspectModeList);
         }
 
         /// <summary>The machine's network adapters, the default (empty key) first.</summary>
@@ -595,9 +594,15 @@ namespace BriviRa.Quamelix.AddinFramework
                 adapters.Add(new KeyValuePair<string, string>(nic.Id, string.Format("{0} ({1})", nic.Name, address ?? "no address")));
             }
 
+            BindPairs(cbo, adapters);
+        }
+
+        // Binds key/value items: the value is shown, the key is the selected value.
+        private static void BindPairs(ComboBox cbo, List<KeyValuePair<string, string>> items)
+        {
             cbo.DisplayMember = "Value";
             cbo.ValueMember = "Key";
-            cbo.DataSource = adapters;
+            cbo.DataSource = items;
         }
 
         #endregion
