@@ -13,6 +13,7 @@ namespace LocalStreaming
             this.InitializeComponent();
         }
         public string URL;
+        private string htmlPath;
 
         protected override void OnLoad(EventArgs e)
         {
@@ -36,6 +37,7 @@ namespace LocalStreaming
                 File.Move(path, Path.ChangeExtension(path, ".html"));
                 path = newpath;
             }
+            htmlPath = path;
             File.WriteAllText(path, htmlContent);
             webBrowser1.DocumentCompleted += wb_DocumentCompleted;
             webBrowser1.Navigate(path);
@@ -73,6 +75,12 @@ namespace LocalStreaming
                 components.Dispose();
             }
             base.Dispose(disposing);
+            // The page is removed once the browser that showed it is gone.
+            if (htmlPath != null)
+            {
+                File.Delete(htmlPath);
+                htmlPath = null;
+            }
         }
 
         #region Windows Form Designer generated code
