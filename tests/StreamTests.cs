@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Windows.Forms;
 using BriviRa.Quamelix.AddIn;
 using BriviRa.Quamelix.AddinFramework;
 using Xunit;
@@ -134,6 +135,8 @@ namespace LocalStreaming.Tests
         [Fact]
         public void TakenPortIsReportedAndNothingLeftRunning()
         {
+            // An earlier stream's port must not stand in for this start's answer.
+            Start();
             var taken = new TcpListener(IPAddress.Loopback, 0);
             taken.Start();
             Config("miniserver.jar", ((IPEndPoint)taken.LocalEndpoint).Port.ToString());
@@ -155,6 +158,21 @@ namespace LocalStreaming.Tests
         }
 
         [Fact]
+        public void JavaErrorFailsOnlyTheStartThatMetIt()
+        {
+            Environment.SetEnvironmentVariable("JDK_JAVA_OPTIONS", "-Xnosuchoption");
+            try
+            {
+                Assert.Contains("Error:", StartFails());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("JDK_JAVA_OPTIONS", null);
+            }
+            Start();
+        }
+
+        [Fact]
         public void MissingServerFileIsReported()
         {
             Config("nothere.jar", "");
@@ -171,9 +189,11 @@ namespace LocalStreaming.Tests
         public void CopyLinkSettingChoosesTheNotification(string other, string key)
         {
             host.Settings = "<xmlsettings><Broadcaster><General><configuration>" + other + "</configuration></General></Broadcaster></xmlsettings>";
+            Clipboard.Clear();
             Start();
 
             Assert.Equal(props.GetLocalizedText(key), args.ShareLinkNotificationMessage);
+            Assert.Equal(key == "label1BroadcastShare" ? args.RtmpUrl + "+" + args.StreamName : "", Clipboard.GetText());
         }
     }
 }

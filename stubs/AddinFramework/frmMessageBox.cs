@@ -54,7 +54,7 @@ namespace BriviRa.Quamelix.AddinFramework
             { "msgDefaultStageResolutionWarning", "This output will no longer use the stage's resolution and frame rate." },
             { "titleDeleteChannel", "Remove output" },
             { "REMOVE_OUTPUT_ENTRY", "Remove the output \"{value}\"?" },
-            { "label1BroadcastShare", "The stream is running. Copy the share link to let others on your network watch." },
+            { "label1BroadcastShare", "The stream is running. Its link has been copied to the clipboard." },
             { "label1BroadcastShare1", "The stream is running on this computer." },
             { "pbMultitrack.ToolTip", "Records the microphone and the system audio on tracks of their own, beside the mixed track." },
             { "pbNetworkConnection.ToolTip", "The network adapter that the stream is sent through." },

@@ -1382,7 +1382,8 @@ namespace BriviRa.Quamelix.AddIn
             rect.Width--;
             rect.Height--;
 
-            e.Graphics.DrawRectangle(new Pen(Color.FromArgb(169, 169, 169)), rect);
+            using (var pen = new Pen(Color.FromArgb(169, 169, 169)))
+                e.Graphics.DrawRectangle(pen, rect);
             e.Dispose();
         }
 
@@ -1396,7 +1397,8 @@ namespace BriviRa.Quamelix.AddIn
             var grp = (GroupBox)sender;
 
             e.Graphics.Clear(Color.FromArgb(33, 33, 33));
-            e.Graphics.DrawString(grp.Text, grp.Font, new SolidBrush(Color.FromArgb(33, 33, 33)), 0, 0);
+            using (var brush = new SolidBrush(Color.FromArgb(33, 33, 33)))
+                e.Graphics.DrawString(grp.Text, grp.Font, brush, 0, 0);
 
             e.Dispose();
         }
@@ -1549,9 +1551,8 @@ namespace BriviRa.Quamelix.AddIn
                     else
                     {
                         lblNVBuffer.Text = res.ToString("0");
+                        _bufferVal = res;
                     }
-
-                    _bufferVal = res;
                 }
 
                 if (!f1.keyint.Equals(lblNVKeyint.Text))
@@ -1601,6 +1602,8 @@ namespace BriviRa.Quamelix.AddIn
             // layout.
             if (f1.codec == "0")
                 PositionVESTable();
+
+            f1.Dispose();
         }
 
         private void FillResolutionList(ComboBox cbo)

@@ -98,13 +98,22 @@ namespace BriviRa.Quamelix.AddIn
                         doc.LoadXml(settings);
                         string enableCopyLink = Xml.GetXmlValueDef(doc.SelectSingleNode("xmlsettings/Broadcaster/General/configuration/other"), "enableCopyLink", "1");
                         // A missing or empty setting enables copying; otherwise any non-zero
-                        // integer enables it and non-numeric text disables it.
+                        // integer enables it and non-numeric text disables it. The user is told
+                        // the link was copied only when the clipboard took it.
                         if (string.IsNullOrEmpty(enableCopyLink))
                             copyClipboard = true;
                         else
                         {
                             int times;
                             copyClipboard = int.TryParse(enableCopyLink, out times) && times != 0;
+                        }
+                        if (copyClipboard)
+                        {
+                            try
+                            {
+                                Clipboard.SetDataObject(streamArgs.RtmpUrl + "+" + streamArgs.StreamName, true, 15, 400);//max 15 trys, 0.4secconds apart
+                            }
+                            catch { copyClipboard = false; }
                         }
                     }
                     catch
@@ -138,6 +147,7 @@ namespace BriviRa.Quamelix.AddIn
             // server was already running on entry.
             bool streaming = startStreamProcess != null;
             startStreamResult = false;
+            startStreamPort = 0;
             // Clears the previous server so a stale port or result line cannot be read as this
             // run's answer.
             Close(true, true);//close any existing process before getting rtmp
@@ -234,10 +244,12 @@ namespace BriviRa.Quamelix.AddIn
                     // Connecting a UDP socket sends nothing; it only makes the OS pick the
                     // outbound interface, whose address is then read as the LAN IP. Any failure,
                     // including DNS, falls back to loopback.
-                    UdpClient client = new UdpClient("broadcaster.example", 1);
-                    IPEndPoint endPoint = (IPEndPoint)client.Client.LocalEndPoint;
-                    if (endPoint != null)
-                        localIP = endPoint.Address.ToString();
+                    using (UdpClient client = new UdpClient("broadcaster.example", 1))
+                    {
+                        IPEndPoint endPoint = (IPEndPoint)client.Client.LocalEndPoint;
+                        if (endPoint != null)
+                            localIP = endPoint.Address.ToString();
+                    }
                 }
                 catch
                 {
@@ -313,6 +325,7 @@ namespace BriviRa.Quamelix.AddIn
             while (!Monitor.TryEnter(javaVersionCheckLock));
             try
             {
+                javaVersionCheckErrorString.Clear();
                 var processStartInfo = new ProcessStartInfo();
                 processStartInfo.FileName = "java";
                 processStartInfo.Arguments = "-version";
