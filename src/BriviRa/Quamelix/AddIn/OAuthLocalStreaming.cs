@@ -98,8 +98,7 @@ namespace BriviRa.Quamelix.AddIn
                         doc.LoadXml(settings);
                         string enableCopyLink = Xml.GetXmlValueDef(doc.SelectSingleNode("xmlsettings/Broadcaster/General/configuration/other"), "enableCopyLink", "1");
                         // A missing or empty setting enables copying; otherwise any non-zero
-                        // integer enables it and non-numeric text disables it. The user is told
-                        // the link was copied only when the clipboard took it.
+                        // integer enables it and non-numeric text disables it.
                         if (string.IsNullOrEmpty(enableCopyLink))
                             copyClipboard = true;
                         else
@@ -107,25 +106,22 @@ namespace BriviRa.Quamelix.AddIn
                             int times;
                             copyClipboard = int.TryParse(enableCopyLink, out times) && times != 0;
                         }
-                        if (copyClipboard)
-                        {
-                            try
-                            {
-                                Clipboard.SetDataObject(streamArgs.RtmpUrl + "+" + streamArgs.StreamName, true, 15, 400);//max 15 trys, 0.4secconds apart
-                            }
-                            catch { copyClipboard = false; }
-                        }
                     }
                     catch
                     {
                         // Reached only when the settings XML fails to load or read; the link is
-                        // then copied straight to the clipboard.
+                        // then copied too.
+                        copyClipboard = true;
+                    }
+
+                    // The user is told the link was copied only when the clipboard took it.
+                    if (copyClipboard)
+                    {
                         try
                         {
                             Clipboard.SetDataObject(streamArgs.RtmpUrl + "+" + streamArgs.StreamName, true, 15, 400);//max 15 trys, 0.4secconds apart
-                            copyClipboard = true;
                         }
-                        catch { }
+                        catch { copyClipboard = false; }
                     }
 
                     streamArgs.ShareLinkNotificationMessage = streamArgs.GetParentProps().GetLocalizedText(copyClipboard ? "label1BroadcastShare" : "label1BroadcastShare1");
