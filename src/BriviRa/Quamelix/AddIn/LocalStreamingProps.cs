@@ -455,11 +455,11 @@ namespace BriviRa.Quamelix.AddIn
 
             _cbrmode = Channel.CBR;
             _adaptiveBr = Channel.AdaptiveBR;
-            var strictCBR = !string.IsNullOrEmpty(_cbrmode) && (_cbrmode.Equals("1") || _cbrmode.Equals("2"));
-            lblVStrictCBR.Text = strictCBR && _cbrmode.Equals("2") ? "ON" : "OFF";
+            var isCbr = !string.IsNullOrEmpty(_cbrmode) && (_cbrmode.Equals("1") || _cbrmode.Equals("2"));
+            lblVStrictCBR.Text = isCbr && _cbrmode.Equals("2") ? "ON" : "OFF";
             lblVAdaptiveCBR.Text = _adaptiveBr ? "/ ON" : "/ OFF";
 
-            var modeText = strictCBR ? "CBR" : "VBR";
+            var modeText = isCbr ? "CBR" : "VBR";
 
             // Assigning the same Text raises no SelectedIndexChanged, so the handler is called
             // directly to apply the mode layout and limits.
@@ -467,8 +467,8 @@ namespace BriviRa.Quamelix.AddIn
                 cboMode_SelectedIndexChanged(cboMode, null);
             else cboMode.Text = modeText;
 
-            // Quality applies only to VBR, so strict CBR shows it as "Not set".
-            if (strictCBR) _quality = NotSet;
+            // Quality applies only to VBR, so CBR shows it as "Not set".
+            if (isCbr) _quality = NotSet;
 
             lblNVQuality.Text = _quality;
 
@@ -502,15 +502,15 @@ namespace BriviRa.Quamelix.AddIn
                 if (this._resIndex < 0)
                 {
                     var padYNeeded = Channel.GetRtmpConfig("padYNeeded");
-                    var vbh = 0;
+                    var padY = 0;
                     if (!string.IsNullOrEmpty(padYNeeded))
                     {
-                        int.TryParse(padYNeeded, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out vbh);
+                        int.TryParse(padYNeeded, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out padY);
                     }
 
-                    if (vbh > 0)
+                    if (padY > 0)
                     {
-                        this._videoHeight -= vbh;
+                        this._videoHeight -= padY;
                         this._resIndex = this.GetResolutionsIndex(this._videoWidth, this._videoHeight);
                     }
 
@@ -654,8 +654,8 @@ namespace BriviRa.Quamelix.AddIn
                 {
                     try
                     {
-                        var selInt = (KeyValuePair<string, string>)selItem;
-                        var selSplit = selInt.Key.Split(new[] { '|' });
+                        var selPair = (KeyValuePair<string, string>)selItem;
+                        var selSplit = selPair.Key.Split(new[] { '|' });
                         bindAudioBitrateListMethod.Invoke(this, new object[] { cboAudioBitrate, aCodec, Convert.ToInt32(selSplit[0]) });
                     }
                     catch (InvalidCastException)
@@ -775,8 +775,8 @@ namespace BriviRa.Quamelix.AddIn
             string selAudioCodec;
             if (selItem != null)
             {
-                var selInt = (KeyValuePair<string, string>)selItem;
-                selAudioCodec = selInt.Key;
+                var selPair = (KeyValuePair<string, string>)selItem;
+                selAudioCodec = selPair.Key;
 
                 try
                 {
@@ -955,12 +955,12 @@ namespace BriviRa.Quamelix.AddIn
 
             if (UseKbitAudioRate)
             {
-                float ftest;
-                float.TryParse(cboAudioBitrate.Text, NumberStyles.Float, NumberFormatInfo.CurrentInfo, out ftest);
+                float audioKbps;
+                float.TryParse(cboAudioBitrate.Text, NumberStyles.Float, NumberFormatInfo.CurrentInfo, out audioKbps);
                 // The audio bitrate combo lists kbps, but the channel stores bits per second, so
                 // "128" is saved as "128000". Text that doesn't parse in the current culture saves
                 // as "0".
-                Channel.ABitRate = (ftest * 1000).ToString();
+                Channel.ABitRate = (audioKbps * 1000).ToString();
             }
             else
                 Channel.ABitRate = cboAudioBitrate.Text;
@@ -988,10 +988,10 @@ namespace BriviRa.Quamelix.AddIn
 
             SplitPresetsAndCommandsFiles(this._preset, Channel);
 
-            // Modes "1" and "2" are the strict CBR types. Those modes, and a "Not set" quality,
+            // Modes "1" and "2" are the CBR modes. Those modes, and a "Not set" quality,
             // save an empty quality so the encoder default applies.
-            var strictCBR = (_cbrmode == "1" || _cbrmode == "2");
-            if (strictCBR ||
+            var isCbr = (_cbrmode == "1" || _cbrmode == "2");
+            if (isCbr ||
                 Regex.IsMatch(_quality, NotSet, RegexOptions.IgnoreCase))
             {
                 Channel.Quality = "";
@@ -1081,9 +1081,9 @@ namespace BriviRa.Quamelix.AddIn
             }
 
             Channel.CBR = _cbrmode;
-            // Adaptive bitrate is kept only for libx264ext in a strict CBR mode. Any other codec
+            // Adaptive bitrate is kept only for libx264ext in a CBR mode. Any other codec
             // or mode saves false.
-            Channel.AdaptiveBR = strictCBR && vCodecKey == "libx264ext" ? _adaptiveBr : false;
+            Channel.AdaptiveBR = isCbr && vCodecKey == "libx264ext" ? _adaptiveBr : false;
             // An empty interval is saved as the literal "default", which IsDefaultKeyInt
             // recognises on the next load.
             Channel.KeyInt = string.IsNullOrEmpty(this._keyint)||this.IsDefaultKeyInt ? "default" : this._keyint;
@@ -1233,17 +1233,17 @@ namespace BriviRa.Quamelix.AddIn
                     numMaxBitrate.Minimum2 = DefaultMinBitrate - numMaxBitrate.Increment;
                 }
                 _preset = Channel.Preset;
-                var c = ChannelDefaults.Clone();
+                var defaults = ChannelDefaults.Clone();
                 var loc = _preset.IndexOf("&");
                 var postFix = loc > -1;
                 _preset = postFix ? _preset.Remove(loc) : _preset;
                 // Any '&' suffix is set aside while the default preset is looked up and then put
                 // back. This keeps the user's extra parameters when only the base preset changes.
-                if (GetDefaultPreset(ref _preset, c) && postFix) _preset = string.Format("{0}{1}", _preset, Channel.Preset.Substring(loc));
+                if (GetDefaultPreset(ref _preset, defaults) && postFix) _preset = string.Format("{0}{1}", _preset, Channel.Preset.Substring(loc));
                 // An empty preset, or one reading "Not set", is rebuilt from a copy of the
                 // defaults.
                 if (string.IsNullOrEmpty(_preset) || Regex.IsMatch(_preset, NotSet, RegexOptions.IgnoreCase))
-                    _preset = CombinePresetsAndCommandsFiles(c);
+                    _preset = CombinePresetsAndCommandsFiles(defaults);
 
                 if (cboCodec.SelectedIndex != -1)
                 {
@@ -1408,27 +1408,27 @@ namespace BriviRa.Quamelix.AddIn
             var pb = sender as PictureBox;
             var me = e as MouseEventArgs;
 
-            var f1 = new VideoEncodingConfig { Location = pb.PointToScreen(me.Location) };
-            FillPresetList(f1.cboPreset);
+            var dialog = new VideoEncodingConfig { Location = pb.PointToScreen(me.Location) };
+            FillPresetList(dialog.cboPreset);
 
-            FillResolutionList(f1.cboResolution);
-            FillFpsList(f1.cboFPS);
-            FillAspectModeList(f1.cboAspectMode);
-            f1.isAdvancedPreset = this.isAdvanced;
-            f1.cboPreset.DrawMode = DrawMode.OwnerDrawFixed;
-            f1.cboPreset.DrawItem += base.PresetComboBox_DrawItem;
-            f1.cboPreset.DropDownClosed += base.PresetComboBox_DropDownClosed;
-            f1.SetFps(_framerate);
-            f1.cboFPS.BeforeDropdown += cboResolutions_BeforeDropdown;
+            FillResolutionList(dialog.cboResolution);
+            FillFpsList(dialog.cboFPS);
+            FillAspectModeList(dialog.cboAspectMode);
+            dialog.isAdvancedPreset = this.isAdvanced;
+            dialog.cboPreset.DrawMode = DrawMode.OwnerDrawFixed;
+            dialog.cboPreset.DrawItem += base.PresetComboBox_DrawItem;
+            dialog.cboPreset.DropDownClosed += base.PresetComboBox_DropDownClosed;
+            dialog.SetFps(_framerate);
+            dialog.cboFPS.BeforeDropdown += cboResolutions_BeforeDropdown;
             _resIndex = GetResolutionsIndex(_videoWidth, _videoHeight);
-            f1.cboResolution.SelectedIndex = _resIndex;
-            f1.cboResolution.BeforeDropdown += cboResolutions_BeforeDropdown;
-            var aimIndex = 0;
+            dialog.cboResolution.SelectedIndex = _resIndex;
+            dialog.cboResolution.BeforeDropdown += cboResolutions_BeforeDropdown;
+            var aspectModeIndex = 0;
             if (!string.IsNullOrEmpty(Channel.AspectMode))
             {
-                if ((aimIndex = AspectModeList.FindIndex(i => i.Key.Equals(Channel.AspectMode))) > -1)
+                if ((aspectModeIndex = AspectModeList.FindIndex(i => i.Key.Equals(Channel.AspectMode))) > -1)
                 {
-                    f1.cboAspectMode.SelectedIndex = aimIndex;
+                    dialog.cboAspectMode.SelectedIndex = aspectModeIndex;
                 }
             }
 
@@ -1436,56 +1436,56 @@ namespace BriviRa.Quamelix.AddIn
             {
                 // The buffer maximum is never below 28000. With a multiplier of 2 and a 20000 kbps
                 // maximum, it becomes 40000. A larger current buffer is clamped to fit.
-                f1.numBuffer.Maximum = Math.Max(28000m, numMaxBitrate.Maximum * MaxBitrateToBufferSizeMultiplier);
-                f1.numBuffer.Value = _bufferVal > f1.numBuffer.Maximum ? f1.numBuffer.Maximum : _bufferVal;
-                f1.numBuffer.Increment = 10;
-                f1.numBuffer.DecimalPlaces = 0;
+                dialog.numBuffer.Maximum = Math.Max(28000m, numMaxBitrate.Maximum * MaxBitrateToBufferSizeMultiplier);
+                dialog.numBuffer.Value = _bufferVal > dialog.numBuffer.Maximum ? dialog.numBuffer.Maximum : _bufferVal;
+                dialog.numBuffer.Increment = 10;
+                dialog.numBuffer.DecimalPlaces = 0;
 
             }
 
-            f1.lblAdaptiveBitrate.Visible = f1.cbAdaptiveBitrate.Visible = StaticClass.StreamBWAutoAdjust;
+            dialog.lblAdaptiveBitrate.Visible = dialog.cbAdaptiveBitrate.Visible = StaticClass.StreamBWAutoAdjust;
 
             // The dialog gets a codec family code: "1" hardware, "2" the AV1, QuickSync, VCE and
             // AMD group, "3" the NVENC group, and "0" everything else.
-            f1.codec = isHw ? "1" : isAV1 || isQS2 || isQS2Hevc || isVCE2 || isVceHevc || isAV1AMD ? "2" : isNV || isNVHevc || isAV1NV ? "3" : "0";
+            dialog.codec = isHw ? "1" : isAV1 || isQS2 || isQS2Hevc || isVCE2 || isVceHevc || isAV1AMD ? "2" : isNV || isNVHevc || isAV1NV ? "3" : "0";
             // The default keyframe interval given to the dialog is 4 seconds for these codecs and
             // 2 for the rest.
-            f1.d_keyint = isAV1 || isQS || isQS2 ? "4" : "2";
-            f1.quality = lblNVQuality.Text;
-            f1.preset = lblNVPreset.Text;
-            f1.buffer = lblNVBuffer.Text;
-            f1.abr = _adaptiveBr;
-            f1.cbr = lblVStrictCBR.Text.StartsWith("ON");
-            f1.twopass = _twopass;
-            f1.lookahead = _lookahead;
-            f1.spatialaq = _spatialaq;
-            f1.temporalaq = _temporalaq;
-            f1.bframes = _bframes;
-            f1.mode = cboMode.Text;
-            f1.keyint = lblNVKeyint.Text;
+            dialog.d_keyint = isAV1 || isQS || isQS2 ? "4" : "2";
+            dialog.quality = lblNVQuality.Text;
+            dialog.preset = lblNVPreset.Text;
+            dialog.buffer = lblNVBuffer.Text;
+            dialog.abr = _adaptiveBr;
+            dialog.cbr = lblVStrictCBR.Text.StartsWith("ON");
+            dialog.twopass = _twopass;
+            dialog.lookahead = _lookahead;
+            dialog.spatialaq = _spatialaq;
+            dialog.temporalaq = _temporalaq;
+            dialog.bframes = _bframes;
+            dialog.mode = cboMode.Text;
+            dialog.keyint = lblNVKeyint.Text;
             // RemoveEmptyEntries here means a preset with an empty suffix yields one part and an
             // empty param.
             var presetParts = _preset.Split(new[] { "&" }, 2, StringSplitOptions.RemoveEmptyEntries);
-            f1.param = presetParts.Length > 1 ? presetParts[1] : "";
+            dialog.param = presetParts.Length > 1 ? presetParts[1] : "";
 
             // The stored extra parameters for this codec index take priority over what the '&'
             // suffix of _preset holds.
             GetCustomProfileData();
-            if (f1.param != _customPreset[cboCodec.SelectedIndex])
+            if (dialog.param != _customPreset[cboCodec.SelectedIndex])
             {
-                f1.param = _customPreset[cboCodec.SelectedIndex];
+                dialog.param = _customPreset[cboCodec.SelectedIndex];
             }
 
-            var c = ChannelDefaults.Clone();
-            if (isNV) c.Preset = "DEFAULT";
-            f1.d_buffer = c.BufferSize.Replace("k", "");
-            f1.d_preset = GetDefaultPreset2(c);
+            var defaults = ChannelDefaults.Clone();
+            if (isNV) defaults.Preset = "DEFAULT";
+            dialog.d_buffer = defaults.BufferSize.Replace("k", "");
+            dialog.d_preset = GetDefaultPreset2(defaults);
             int qual;
-            f1.d_quality = int.TryParse(c.Quality, out qual) ? (35 - qual).ToString() : "10";
+            dialog.d_quality = int.TryParse(defaults.Quality, out qual) ? (35 - qual).ToString() : "10";
             var strictDef = false;
             var modeDef = BitrateEncoding.VBR;
             byte cbrvalue;
-            if (byte.TryParse(c.CBR, out cbrvalue) && Enum.IsDefined(typeof(BitrateEncoding), cbrvalue))
+            if (byte.TryParse(defaults.CBR, out cbrvalue) && Enum.IsDefined(typeof(BitrateEncoding), cbrvalue))
             {
                 var value = cbrvalue;
                 // CBR is stored as a small bit value. Either of the two low bits set means CBR
@@ -1496,53 +1496,53 @@ namespace BriviRa.Quamelix.AddIn
                     modeDef = BitrateEncoding.CBR;
                 strictDef = (value & 2) != 0;
             }
-            f1.d_mode = modeDef.ToString();
-            f1.d_cbr = strictDef;
+            dialog.d_mode = modeDef.ToString();
+            dialog.d_cbr = strictDef;
 
-            f1.AfterInitFields = OnAfterInitFields;
+            dialog.AfterInitFields = OnAfterInitFields;
 
-            veconfig = f1;
+            veconfig = dialog;
 
             if (isNV2)
-                f1.numBuffer.Enabled = f1.numBuffer2.Enabled = StaticClass.EnableVbvBufferUIForNvenc;
+                dialog.numBuffer.Enabled = dialog.numBuffer2.Enabled = StaticClass.EnableVbvBufferUIForNvenc;
 
             // The dialog is modal. Every field below is read back after it closes, and the
             // handlers added above are removed.
-            f1.ShowDialog(this);
+            dialog.ShowDialog(this);
 
-            f1.cboPreset.DrawItem -= base.PresetComboBox_DrawItem;
-            f1.cboPreset.DropDownClosed -= base.PresetComboBox_DropDownClosed;
-            f1.cboFPS.BeforeDropdown -= cboResolutions_BeforeDropdown;
-            f1.cboResolution.BeforeDropdown -= cboResolutions_BeforeDropdown;
+            dialog.cboPreset.DrawItem -= base.PresetComboBox_DrawItem;
+            dialog.cboPreset.DropDownClosed -= base.PresetComboBox_DropDownClosed;
+            dialog.cboFPS.BeforeDropdown -= cboResolutions_BeforeDropdown;
+            dialog.cboResolution.BeforeDropdown -= cboResolutions_BeforeDropdown;
 
-            if (!f1.quality.Equals(lblNVQuality.Text))
-                _quality = lblNVQuality.Text = f1.quality;
+            if (!dialog.quality.Equals(lblNVQuality.Text))
+                _quality = lblNVQuality.Text = dialog.quality;
 
-            Channel.AspectMode = f1.cboAspectMode.SelectedValue.ToString();
+            Channel.AspectMode = dialog.cboAspectMode.SelectedValue.ToString();
 
             // The preset is always rebuilt as "preset&param", even when param is empty. The
             // comparison therefore treats "x" and "x&" as different.
-            var newPreset = string.Concat(f1.preset, "&", f1.param.Trim().TrimStart('&'));
+            var newPreset = string.Concat(dialog.preset, "&", dialog.param.Trim().TrimStart('&'));
             if (!newPreset.Equals(_preset))
             {
                 _preset = newPreset;
-                lblNVPreset.Text = f1.preset;
-                lblNVExtra.Text = GetLocalizedText(string.IsNullOrEmpty(f1.param) ? "lblNVExtra_NoData" : "lblNVExtra_WithData");
+                lblNVPreset.Text = dialog.preset;
+                lblNVExtra.Text = GetLocalizedText(string.IsNullOrEmpty(dialog.param) ? "lblNVExtra_NoData" : "lblNVExtra_WithData");
             }
 
             SplitPresetsAndCommandsFiles(_preset, Channel);
 
             GetCustomProfileData();
-            _customPreset[cboCodec.SelectedIndex] = f1.param;
+            _customPreset[cboCodec.SelectedIndex] = dialog.param;
 
             // && binds tighter than ||. So this block is entered when a software buffer changed,
             // or when the keyframe interval changed for any encoder.
-            if (!isHw && !f1.buffer.Equals(lblNVBuffer.Text) || !f1.keyint.Equals(lblNVKeyint.Text))
+            if (!isHw && !dialog.buffer.Equals(lblNVBuffer.Text) || !dialog.keyint.Equals(lblNVKeyint.Text))
             {
                 decimal res = 0;
                 if (!isHw)
                 {
-                    decimal.TryParse(f1.buffer, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out res);
+                    decimal.TryParse(dialog.buffer, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out res);
                     if (numMaxBitrate.Value < DefaultMinBitrate)
                     {
                         _bufferVal = default(decimal);
@@ -1555,11 +1555,11 @@ namespace BriviRa.Quamelix.AddIn
                     }
                 }
 
-                if (!f1.keyint.Equals(lblNVKeyint.Text))
+                if (!dialog.keyint.Equals(lblNVKeyint.Text))
                 {
                     // Text that isn't a number, such as "default", resets the interval to
                     // "default". For hardware, res becomes 10 but isn't stored.
-                    if (!decimal.TryParse(f1.keyint, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out res))
+                    if (!decimal.TryParse(dialog.keyint, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out res))
                     {
                         if (isHw) res = 10;
                         _keyint = lblNVKeyint.Text = "default";
@@ -1575,35 +1575,35 @@ namespace BriviRa.Quamelix.AddIn
                 }
             }
 
-            lblVStrictCBR.Text = f1.cbr ? "ON" : "OFF";
-            lblVAdaptiveCBR.Text = f1.abr ? "/ ON" : "/ OFF";
+            lblVStrictCBR.Text = dialog.cbr ? "ON" : "OFF";
+            lblVAdaptiveCBR.Text = dialog.abr ? "/ ON" : "/ OFF";
             // The mode is written as "0" for VBR, "2" for strict CBR and "1" for plain CBR,
             // matching what DisplayCurrentVideoEncoding reads back.
             _cbrmode = cboMode.Text.Equals("vbr",
                     StringComparison.InvariantCultureIgnoreCase)
                     ? "0"
-                    : f1.cbr ? "2" : "1";
+                    : dialog.cbr ? "2" : "1";
 
             // Index 0 is the "Current" entry, which maps to 0 x 0, meaning the stage size.
-            GetResolutionValues(f1.cboResolution.SelectedIndex, out _videoWidth, out _videoHeight);
+            GetResolutionValues(dialog.cboResolution.SelectedIndex, out _videoWidth, out _videoHeight);
             lblNVResolution.Text = this.GetResolutionsText(_videoWidth, _videoHeight);
 
-            _framerate = f1.GetFps();
+            _framerate = dialog.GetFps();
             lblNVFPS.Text = string.IsNullOrEmpty(_framerate) ? "Current" : _framerate;
 
-            _adaptiveBr = f1.abr;
-            _twopass = f1.twopass;
-            _lookahead = f1.lookahead;
-            _spatialaq = f1.spatialaq;
-            _temporalaq = f1.temporalaq;
-            _bframes = f1.bframes;
+            _adaptiveBr = dialog.abr;
+            _twopass = dialog.twopass;
+            _lookahead = dialog.lookahead;
+            _spatialaq = dialog.spatialaq;
+            _temporalaq = dialog.temporalaq;
+            _bframes = dialog.bframes;
 
             // The table is laid out again only for codec family "0". The other families keep their
             // layout.
-            if (f1.codec == "0")
+            if (dialog.codec == "0")
                 PositionVESTable();
 
-            f1.Dispose();
+            dialog.Dispose();
         }
 
         private void FillResolutionList(ComboBox cbo)
@@ -1814,9 +1814,8 @@ namespace BriviRa.Quamelix.AddIn
 
         private void ResetVESTable()
         {
-            // This local shadows the isHw field. Here it means any CBR mode, while this.isHw is
-            // the hardware encoder flag.
-            var isHw = _cbrmode != "0";
+            // isCbr means any CBR mode, while isHw is the hardware encoder flag.
+            var isCbr = _cbrmode != "0";
             var hasAdaptive = _cbrmode == "2";
 
             pnlNExtra.Width = (int)(64 * x1f);
@@ -1839,7 +1838,7 @@ namespace BriviRa.Quamelix.AddIn
                 lblVAdaptiveCBR.Visible = false;
             }
 
-            if (isHw && !this.isHw)
+            if (isCbr && !isHw)
             {
                 pnlNMaxKeyint.Left = (int)Math.Round(pnlStrictCBR.Right - 1 * x1f);
             }
@@ -1847,7 +1846,7 @@ namespace BriviRa.Quamelix.AddIn
             {
                 pnlNMaxKeyint.Left = (int)Math.Round(pnlNQuality.Right - 1 * x1f);
             }
-            if(!isHw)
+            if(!isCbr)
             {
                 if (isAV1 || isAV1NV || isQS2 || isQS2Hevc || isVCE2 || isVceHevc || isAV1AMD || isNV2 || isNVHevc)
                 {
@@ -1862,7 +1861,7 @@ namespace BriviRa.Quamelix.AddIn
             pnlNResolution.Left = (int)Math.Round(pnlNFPS.Right - 1 * x1f);
             pnlNExtra.Left = (int)Math.Round(pnlNResolution.Right - 1 * x1f);
 
-            if ((isHw && !this.isHw) || (!isHw && (isAV1 || isAV1NV || isQS2 || isQS2Hevc || isVCE2 || isVceHevc || isAV1AMD || isNV2 || isNVHevc)))
+            if ((isCbr && !isHw) || (!isCbr && (isAV1 || isAV1NV || isQS2 || isQS2Hevc || isVCE2 || isVceHevc || isAV1AMD || isNV2 || isNVHevc)))
             {
                 // In these cases the extra panel is widened to reach the configure button.
                 pnlNExtra.Width += (pnlNConfigure.Left - pnlNExtra.Right);
