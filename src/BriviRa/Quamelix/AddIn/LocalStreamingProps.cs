@@ -428,7 +428,7 @@ namespace BriviRa.Quamelix.AddIn
                 // stored value. A stored "25" shows as 10. A value that won't parse is read as 25,
                 // so it shows as 10. Save applies the same 35-minus mapping to turn the shown
                 // value back into the stored one.
-                _quality = ((35 - prefQuality).ToString());
+                _quality = (35 - prefQuality).ToString();
             }
 
 
@@ -912,16 +912,15 @@ namespace BriviRa.Quamelix.AddIn
             // screen. Invalid input stops the test before anything is saved.
             Save();
 
-            var addinHost = Host;
             // TestBandwidth is looked up by reflection. On a host without it, the button saves and
             // does nothing else.
-            var method = addinHost.GetType().GetMethod("TestBandwidth",
+            var method = Host.GetType().GetMethod("TestBandwidth",
                 BindingFlags.Default | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public, null,
                 new[] { typeof(Channel), typeof(Action<TestBandwidthEventArgs>), typeof(Action<TestBandwidthEventArgs>) }, null);
 
             if (method != null)
             {
-                method.Invoke(addinHost, new object[] { Channel, new Action<TestBandwidthEventArgs>(OnTestBwSuccess), new Action<TestBandwidthEventArgs>(OnTestBwFailure) });
+                method.Invoke(Host, new object[] { Channel, new Action<TestBandwidthEventArgs>(OnTestBwSuccess), new Action<TestBandwidthEventArgs>(OnTestBwFailure) });
             }
         }
 
@@ -1077,7 +1076,7 @@ namespace BriviRa.Quamelix.AddIn
             {
                 // Hardware with GOP support also stores the interval in seconds under gopsec.
                 // "default" or an empty interval saves an empty string.
-                Channel.SetRtmpConfig("gopsec", !string.IsNullOrEmpty(this._keyint) && !this.IsDefaultKeyInt ? this._keyint.ToString() : "");
+                Channel.SetRtmpConfig("gopsec", !string.IsNullOrEmpty(this._keyint) && !this.IsDefaultKeyInt ? this._keyint : "");
             }
 
             Channel.CBR = _cbrmode;
@@ -1117,13 +1116,13 @@ namespace BriviRa.Quamelix.AddIn
                     // This runs only right after a wheel change, stepping by one Increment per
                     // arrow key. The PageUp and PageDown branches can't be reached inside these Up
                     // and Down checks, so the multiplier is always 1.
-                    var incValue = numMaxBitrate.Increment * (decimal)(e.KeyCode == Keys.PageUp ? SystemInformation.MouseWheelScrollLines : 1);
+                    var incValue = numMaxBitrate.Increment * (e.KeyCode == Keys.PageUp ? SystemInformation.MouseWheelScrollLines : 1);
                     if (numMaxBitrate.Maximum >= numMaxBitrate.Value + incValue)
                         numMaxBitrate.Value += incValue < 0 ? 1m : incValue;
                 }
                 else if (e.KeyCode == Keys.Down)
                 {
-                    var decValue = numMaxBitrate.Increment * (decimal)(e.KeyCode == Keys.PageDown ? SystemInformation.MouseWheelScrollLines : 1);
+                    var decValue = numMaxBitrate.Increment * (e.KeyCode == Keys.PageDown ? SystemInformation.MouseWheelScrollLines : 1);
                     if (numMaxBitrate.Minimum <= numMaxBitrate.Value - decValue)
                         numMaxBitrate.Value -= decValue < 0 ? 1m : decValue;
                 }
@@ -1487,14 +1486,13 @@ namespace BriviRa.Quamelix.AddIn
             byte cbrvalue;
             if (byte.TryParse(defaults.CBR, out cbrvalue) && Enum.IsDefined(typeof(BitrateEncoding), cbrvalue))
             {
-                var value = cbrvalue;
                 // CBR is stored as a small bit value. Either of the two low bits set means CBR
                 // mode, and bit 1 means strict CBR. So "0" is VBR, "1" is CBR and "2" is strict
                 // CBR. Values that aren't defined in BitrateEncoding keep the VBR, non-strict
                 // defaults.
-                if ((value & 3) != 0)
+                if ((cbrvalue & 3) != 0)
                     modeDef = BitrateEncoding.CBR;
-                strictDef = (value & 2) != 0;
+                strictDef = (cbrvalue & 2) != 0;
             }
             dialog.d_mode = modeDef.ToString();
             dialog.d_cbr = strictDef;
@@ -1896,8 +1894,7 @@ namespace BriviRa.Quamelix.AddIn
         private string GetResolutionsText(int width, int height)
         {
             var resolutions = GetSupportedResolutions(this.cboCodecValue);
-            var resIndex = -1;
-            resIndex = resolutions.FindIndex(delegate(Resolution res)
+            var resIndex = resolutions.FindIndex(delegate(Resolution res)
                                                  {
                                                      return res.Width == width && res.Height == height;
                                                  });
