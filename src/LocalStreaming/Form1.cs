@@ -27,14 +27,14 @@ namespace LocalStreaming
 
             // GetTempFileName creates an empty .tmp file, which is renamed to .html so the browser
             // control renders it as a page and does not treat it as a download.
-            var path = Path.Combine(Path.GetTempPath(), Path.GetTempFileName());
+            var path = Path.GetTempFileName();
             // Hosts miniserver.jar from the application folder as an applet; the form closes once
             // the page has loaded.
             string htmlContent = "<object id=\"msrv\" classid=\"clsid:8AD9C840-044E-11D1-B3E9-00805F499D93\" width=\"1\" height=\"1\" name=\"miniserver\" align=\"middle\" codebase=\"http://java.sun.com/update/1.6.0/jinstall-6u31-windows-i586.cab\"><param name=\"code\" value =\"CToolkitStarter.class\" ><param name=\"archive\" value=\"" + Path.Combine(Application.StartupPath, "miniserver.jar") + "\" ><param name=\"name\" value=\"miniserver\" ><param name=\"type\" value=\"application/x-java-applet;version=1.5\"><param name=\"scriptable\" value=\"true\"> <param name=\"mayscript\" value=\"yes\"></object>";
             if (Path.GetExtension(path) != ".html")
             {
                 var newpath = Path.ChangeExtension(path, ".html");
-                File.Move(path, Path.ChangeExtension(path, ".html"));
+                File.Move(path, newpath);
                 path = newpath;
             }
             htmlPath = path;

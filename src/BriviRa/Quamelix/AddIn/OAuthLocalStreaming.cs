@@ -103,8 +103,8 @@ namespace BriviRa.Quamelix.AddIn
                             copyClipboard = true;
                         else
                         {
-                            int times;
-                            copyClipboard = int.TryParse(enableCopyLink, out times) && times != 0;
+                            int value;
+                            copyClipboard = int.TryParse(enableCopyLink, out value) && value != 0;
                         }
                     }
                     catch
@@ -224,8 +224,8 @@ namespace BriviRa.Quamelix.AddIn
             
             rtmpUrl = string.Format("rtmp://{0}:{1}/app", "localhost", startStreamPort);
             streamName = "stream";
-            string pLocalIp = string.Format("rtmp://{0}:{1}/app", LocalIPAddress, startStreamPort);
-            ShareLink = string.Format(startStreamShareLink, streamName, pLocalIp);
+            string localIpUrl = string.Format("rtmp://{0}:{1}/app", LocalIPAddress, startStreamPort);
+            ShareLink = string.Format(startStreamShareLink, streamName, localIpUrl);
 
             return true;
         }
